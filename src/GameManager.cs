@@ -1,0 +1,62 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class GameManager : MonoBehaviour
+{
+    public GameObject[] evilBall;
+    public GameObject[] goodRing;
+    public Transform evilBallSpwan, goodRingSpwan;
+    public Material[] skyboxes;
+    public float spwanDelay = 2f, wavesDelay = 1f;
+
+    private int max;
+
+    // Start is called before the first frame update
+    private void Start()
+    {
+        //random skybox
+        RenderSettings.skybox = skyboxes[new System.Random().Next(0, skyboxes.Length)];
+        // Random.Range's int max is exclusive. After level 15, max is 7 or 8, so otherNum tops out
+        // at 7 and never hits 8.
+        max = (PlayerPrefs.GetInt("Level", 1) <= 15) ? 15 : Random.Range(7, 9);
+    }
+
+    private void Update()
+    {
+        // spwanDelay first acts as the initial delay, then holds the time of the next wave.
+        if (Time.time >= spwanDelay)
+        {
+            SpwanIt();
+            spwanDelay = Time.time + wavesDelay;
+        }
+        RenderSettings.skybox.SetFloat("_Rotation", Time.time * 4);
+    }
+
+    private void SpwanIt()
+    {
+        // 0 spawns nothing, 1 a hazard, 2 a ring; otherNum 8 spawns both.
+        var spwanIt = Random.Range(0, 3);
+        var otherNum = Random.Range(5, max);
+        if (spwanIt == 1 || otherNum == 8)
+        {
+            Instantiate(evilBall[new System.Random().Next(0, evilBall.Length)],
+                evilBallSpwan.position, Quaternion.identity);
+        }
+        if (spwanIt == 2 || otherNum == 8)
+        {
+            Instantiate(goodRing[0], goodRingSpwan.position, Quaternion.identity);
+        }
+    }
+
+    public void Restart()
+    {
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
+    }
+
+    public void Pause()
+    {
+        GameObject.Find("gameOver").SetActive(true);
+        GameObject.Find("gameOver").GetComponent<Text>().text = "Play";
+    }
+}
