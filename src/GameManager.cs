@@ -17,8 +17,7 @@ public class GameManager : MonoBehaviour
     {
         //random skybox
         RenderSettings.skybox = skyboxes[new System.Random().Next(0, skyboxes.Length)];
-        // Random.Range's int max is exclusive. After level 15, max is 7 or 8, so otherNum tops out
-        // at 7 and never hits 8.
+        // max is the highest otherNum; after level 15 it is 7 or 8, so the double wave stays possible.
         max = (PlayerPrefs.GetInt("Level", 1) <= 15) ? 15 : Random.Range(7, 9);
     }
 
@@ -37,7 +36,7 @@ public class GameManager : MonoBehaviour
     {
         // 0 spawns nothing, 1 a hazard, 2 a ring; otherNum 8 spawns both.
         var spwanIt = Random.Range(0, 3);
-        var otherNum = Random.Range(5, max);
+        var otherNum = Random.Range(5, max + 1);
         if (spwanIt == 1 || otherNum == 8)
         {
             Instantiate(evilBall[new System.Random().Next(0, evilBall.Length)],
@@ -56,6 +55,7 @@ public class GameManager : MonoBehaviour
 
     public void Pause()
     {
+        Time.timeScale = 0;
         GameObject.Find("gameOver").SetActive(true);
         GameObject.Find("gameOver").GetComponent<Text>().text = "Play";
     }
