@@ -52,6 +52,7 @@ public static class Program
         player.restartSprite = new Sprite();
         player.commonHelper = Part<CommonHelper>("ads");
         var game = Part<GameManager>("manager");
+        game.gameOver = player.gameOver;
         game.gameObject.AddComponent<AudioSource>();
         game.gameObject.AddComponent<BounceController>().tapAudio = new AudioClip { name = "tap" };
         game.evilBall = new[] { Prefab("hazard", "Evil") };

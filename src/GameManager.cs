@@ -8,6 +8,7 @@ public class GameManager : MonoBehaviour
     public GameObject[] goodRing;
     public Transform evilBallSpwan, goodRingSpwan;
     public Material[] skyboxes;
+    public GameObject gameOver;
     public float spwanDelay = 2f, wavesDelay = 1f;
 
     private int max;
@@ -56,7 +57,7 @@ public class GameManager : MonoBehaviour
     public void Pause()
     {
         Time.timeScale = 0;
-        GameObject.Find("gameOver").SetActive(true);
-        GameObject.Find("gameOver").GetComponent<Text>().text = "Play";
+        gameOver.SetActive(true);
+        gameOver.GetComponent<Text>().text = "Play";
     }
 }

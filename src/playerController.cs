@@ -69,9 +69,9 @@ public class playerController : MonoBehaviour
                 gameOverMsg.text = "Level " + level + " Complete\nTotal Time: " + timer.ToString("F") + "\nScore: " + scoreCount.text;
             }
         }
-        // Runs even while paused; pushing timer past allowedTime ends the round on the next
+        // Only while running: pushing timer past allowedTime ends the round on the next
         // running frame. E.g. allowed 30, timer 12 becomes 43, leaving -13.
-        if (transform.position.y <= -5)
+        if (Time.timeScale != 0 && transform.position.y <= -5)
         {
             timer = allowedTime + timer + 1;
         }

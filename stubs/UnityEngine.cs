@@ -40,7 +40,7 @@ public class GameObject : Object
         Engine.objects.Add(this);
     }
 
-    public static GameObject Find(string name) => Engine.objects.Find(o => o.name == name);
+    public static GameObject Find(string name) => Engine.objects.Find(o => o.activeSelf && o.name == name);
     public void SetActive(bool value) => activeSelf = value;
     public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 

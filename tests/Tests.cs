@@ -53,7 +53,7 @@ public class Tests
         Assert.Same(player.playSprite, player.restartBtn.GetComponent<Image>().sprite);
         Assert.False(player.socialShareBtn.activeSelf);
         Program.Play("tap");
-        Assert.False(GameObject.Find("gameOver").activeSelf);
+        Assert.False(player.gameOver.activeSelf);
         Program.Play("0.3");
         Assert.True(player.transform.position.y > 0.5f);
         Program.Play("tap");
@@ -152,7 +152,7 @@ public class Tests
         Assert.Equal("Play", Shown("gameOver"));
         Assert.Equal(left, Shown("totalTime"));
         Program.Play("tap");
-        Assert.False(GameObject.Find("gameOver").activeSelf);
+        Assert.False(player.gameOver.activeSelf);
         Assert.Equal(1, Time.timeScale);
     }
 }
