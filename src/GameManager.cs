@@ -18,7 +18,7 @@ public class GameManager : MonoBehaviour
     {
         //random skybox
         RenderSettings.skybox = skyboxes[new System.Random().Next(0, skyboxes.Length)];
-        // max is the highest otherNum; after level 15 it is 7 or 8, so the double wave stays possible.
+        // max is the highest roll; after level 15 it is 7 or 8, so the double wave stays possible.
         max = (PlayerPrefs.GetInt("Level", 1) <= 15) ? 15 : Random.Range(7, 9);
     }
 
@@ -27,23 +27,23 @@ public class GameManager : MonoBehaviour
         // spwanDelay first acts as the initial delay, then holds the time of the next wave.
         if (Time.time >= spwanDelay)
         {
-            SpwanIt();
+            SpawnWave();
             spwanDelay = Time.time + wavesDelay;
         }
         RenderSettings.skybox.SetFloat("_Rotation", Time.time * 4);
     }
 
-    private void SpwanIt()
+    private void SpawnWave()
     {
-        // 0 spawns nothing, 1 a hazard, 2 a ring; otherNum 8 spawns both.
-        var spwanIt = Random.Range(0, 3);
-        var otherNum = Random.Range(5, max + 1);
-        if (spwanIt == 1 || otherNum == 8)
+        // 0 spawns nothing, 1 a hazard, 2 a ring; roll 8 spawns both.
+        var kind = Random.Range(0, 3);
+        var roll = Random.Range(5, max + 1);
+        if (kind == 1 || roll == 8)
         {
             Instantiate(evilBall[new System.Random().Next(0, evilBall.Length)],
                 evilBallSpwan.position, Quaternion.identity);
         }
-        if (spwanIt == 2 || otherNum == 8)
+        if (kind == 2 || roll == 8)
         {
             Instantiate(goodRing[0], goodRingSpwan.position, Quaternion.identity);
         }
