@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -38,7 +37,7 @@ public class playerController : MonoBehaviour
         if (Time.timeScale != 0)
         {
             timer += Time.deltaTime;
-            UpdateRemaingTime();
+            UpdateRemainingTime();
             transform.Rotate(0, 0, -6);
             // Collisions can push the ball off z 0, so it is snapped back each frame.
             if (transform.position.z != 0)
@@ -105,7 +104,7 @@ public class playerController : MonoBehaviour
         }
     }
 
-    private void UpdateRemaingTime()
+    private void UpdateRemainingTime()
     {
         GameObject.Find("totalTime").GetComponent<Text>().text = (allowedTime - timer).ToString("F2");
     }
@@ -117,14 +116,13 @@ public class playerController : MonoBehaviour
 
     private IEnumerator FadeTo(float aValue, float aTime)
     {
-        var rend = secondsFadeImage.GetComponent<Image>();
-        float alpha = rend.color.a;
+        var image = secondsFadeImage.GetComponent<Image>();
+        float alpha = image.color.a;
         // t advances by deltaTime/aTime, so the fade lasts about aTime seconds; the loop can end
         // just short of aValue.
         for (float t = 0.0f; t < 1.0f; t += Time.deltaTime / aTime)
         {
-            Color newColor = new Color(0, 0, 0, Mathf.Lerp(alpha, aValue, t));
-            rend.color = newColor;
+            image.color = new Color(0, 0, 0, Mathf.Lerp(alpha, aValue, t));
             yield return null;
         }
     }
